@@ -19,12 +19,12 @@ namespace VALVINOR.Adi.Tests
         {
             string device = Terminal.Device(
                 "panel 0 hardware 0 1\npanel 0 hardware 1 1\npanel 0 locked 1\npanel 0 keys 1\n" +
-                "panel 3 hardware 0 0\npanel 3 hardware 1 0\npanel 3 locked 0\npanel 3 keys 0\n");
+                "panel 3 hardware 0 0\npanel 3 hardware 1 0\npanel 3 locked 0\npanel 3 keys 1\n");
 
             var (exitCode, output) = Terminal.Run("PanelState", device);
 
             Assert.Equal(0, exitCode);
-            Assert.Equal("Panel 0: detected linked locked\n keys are enabled\nPanel 3: NOT detected  \n keys are disabled\n", output);
+            Assert.Equal("Panel 0: detected linked locked\n keys are enabled\nPanel 3: NOT detected  \n keys are enabled\n", output);
         }
 
         [Fact]
