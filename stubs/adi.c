@@ -106,6 +106,16 @@ static int number(const char *key, double *value)
     return 1;
 }
 
+/* Reads the reading called key as a whole number; 0 when it can't be read. */
+static int whole(const char *key, int *value)
+{
+    double reading;
+    int ok = number(key, &reading);
+    if (ok)
+        *value = (int)reading;
+    return ok;
+}
+
 int AdiGetLastError(void)
 {
     return last_error;
@@ -122,20 +132,12 @@ int AdiSelectPanel(unsigned char panel)
 
 int AdiGetVoltage(int value, int *voltage)
 {
-    double reading;
-    int ok = number(name("voltage %d", value), &reading);
-    if (ok)
-        *voltage = (int)reading;
-    return ok;
+    return whole(name("voltage %d", value), voltage);
 }
 
 int AdiGetHardwareValue(int value, int *state)
 {
-    double reading;
-    int ok = number(hardware(value), &reading);
-    if (ok)
-        *state = (int)reading;
-    return ok;
+    return whole(hardware(value), state);
 }
 
 /* Writes the new state over the value of the reading in the device file. */
@@ -154,23 +156,14 @@ int AdiSetHardwareValue(int value, int state)
     return ok;
 }
 
-static int panel_state(const char *which, int *state)
-{
-    double reading;
-    int ok = number(name("panel %d %s", selected, which), &reading);
-    if (ok)
-        *state = (int)reading;
-    return ok;
-}
-
 int AdiIsPanelLocked(int *locked)
 {
-    return panel_state("locked", locked);
+    return whole(name("panel %d locked", selected), locked);
 }
 
 int AdiAreKeysEnabled(int *enabled)
 {
-    return panel_state("keys", enabled);
+    return whole(name("panel %d keys", selected), enabled);
 }
 
 int AdiGetFirmwareValue(int value, char *buffer, int size)
