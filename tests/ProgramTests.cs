@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Xunit;
 
@@ -108,6 +109,15 @@ namespace VALVINOR.Adi.Tests
                 output);
             Assert.Contains("USB0: disabled\nUSB1: enabled\nUSB2: disabled\nUSB3: disabled\nUSB4: enabled\n", Terminal.Run("UsbState", device, "1\nq").Output);
             Assert.StartsWith("hardware 7 1\n", File.ReadAllText(device));
+
+            // a port whose set fails keeps its state, at 'a' and at its own key
+            Action drop = () => File.WriteAllText(device, File.ReadAllText(device).Replace("panel 1 hardware 10 ", "# "));
+            Action restore = () => File.WriteAllText(device, File.ReadAllText(device).Replace("# ", "panel 1 hardware 10 "));
+            const string failed = "ERROR: can't set USB state (error 1)\n";
+            Assert.EndsWith(
+                "USB0 enabled\nUSB1 disabled\nUSB2 enabled\n" + failed + "USB4 disabled\nUSB3 enabled\n" + failed + "USB3 disabled\n",
+                Terminal.Run("UsbState", device, "1\n", ("quit with 'q': \n", drop, "a"), ("USB4 disabled\n", restore, "3"),
+                    ("USB3 enabled\n", drop, "3"), (failed, restore, "3q")).Output);
         }
 
         [Theory]

@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace VALVINOR.Adi.Tests
@@ -18,8 +21,9 @@ namespace VALVINOR.Adi.Tests
             return path;
         }
 
-        /// <summary>Runs the program on the device file, types the input, and returns its exit code and output.</summary>
-        public static (int ExitCode, string Output) Run(string program, string device, string input = "")
+        /// <summary>Runs the program on the device file, types the input, and returns its exit code and output. Each step
+        /// waits until the output ends with its text, then changes the device file and types its input.</summary>
+        public static (int ExitCode, string Output) Run(string program, string device, string input = "", params (string Awaited, Action Change, string Input)[] steps)
         {
             var start = new ProcessStartInfo("script", new[] { "-E", "never", "-qec", Path.Combine(AppContext.BaseDirectory, program), "/dev/null" })
             {
@@ -30,11 +34,19 @@ namespace VALVINOR.Adi.Tests
             start.Environment["ADI_DEVICE"] = device;
             start.Environment["TERM"] = "dumb";
             using Process process = Process.Start(start);
+            var output = new StringBuilder();
+            Task reading = Task.Run(() => { for (int c; (c = process.StandardOutput.Read()) >= 0;) lock (output) output.Append((char)c); });
+            string Output() { lock (output) return output.ToString().Replace("\r", ""); }
             process.StandardInput.Write(input);
+            foreach (var step in steps)
+            {
+                Assert.True(SpinWait.SpinUntil(() => Output().EndsWith(step.Awaited), 30000), program + " did not print " + step.Awaited);
+                step.Change();
+                process.StandardInput.Write(step.Input);
+            }
             process.StandardInput.Close();
-            var output = process.StandardOutput.ReadToEndAsync();
-            Assert.True(process.WaitForExit(30000), program + " did not exit");
-            return (process.ExitCode, output.Result.Replace("\r", ""));
+            Assert.True(process.WaitForExit(30000) && reading.Wait(30000), program + " did not exit");
+            return (process.ExitCode, Output());
         }
     }
 }

@@ -62,8 +62,8 @@ namespace VALVINOR.Adi
                     // Each port is inverted on its own, so mixed states stay mixed; e.g. on, off
                     // becomes off, on.
                     for(i = 0; i < 5; i++) {
-                        states[i] = !states[i];
-                        if (NativeMethods.AdiSetHardwareValue(HardwareValue.Usb0 + i, states[i])) {
+                        if (NativeMethods.AdiSetHardwareValue(HardwareValue.Usb0 + i, !states[i])) {
+                            states[i] = !states[i];
                             Console.WriteLine($"USB{i} {(states[i] ? "enabled" : "disabled")}");
                         }
                         else {
@@ -75,10 +75,10 @@ namespace VALVINOR.Adi
 
                 // convert key to value
                 int usb = key - ConsoleKey.D0;
-                states[usb] = !states[usb];
 
                 // set new USB state
-                if (NativeMethods.AdiSetHardwareValue(HardwareValue.Usb0 + usb, states[usb])) {
+                if (NativeMethods.AdiSetHardwareValue(HardwareValue.Usb0 + usb, !states[usb])) {
+                    states[usb] = !states[usb];
                     Console.WriteLine($"USB{usb} {(states[usb] ? "enabled" : "disabled")}");
                 }
                 else {
