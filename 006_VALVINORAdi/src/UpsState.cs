@@ -38,7 +38,7 @@ namespace VALVINOR.Adi {
                     Console.WriteLine(" Power OK");
                 if (upsStatus.HasFlag(UpsStatus.BatterySettingsFailure))
                     Console.WriteLine(" Battery settings failure");
-                if (upsStatus.HasFlag(UpsStatus.InButteryMode))
+                if (upsStatus.HasFlag(UpsStatus.InBatteryMode))
                     Console.WriteLine(" On battery");
                 if (upsStatus.HasFlag(UpsStatus.LowBattery))
                     Console.WriteLine(" Low battery");

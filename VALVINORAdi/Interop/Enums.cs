@@ -78,7 +78,7 @@ namespace VALVINOR.Adi.Interop
     {
         PowerOk = 1 << 0,
         BatterySettingsFailure = 1 << 1,
-        InButteryMode = 1 << 2,
+        InBatteryMode = 1 << 2,
         LowBattery = 1 << 3,
         BatteryInReverse = 1 << 4,
         BatteryFailure = 1 << 5,
