@@ -8,7 +8,7 @@ namespace VALVINOR.Adi
    {
       static int Main()
       {
-         System.Console.WriteLine(string.Format("Enter panel number(0 to {0}): ", 15));
+         Console.WriteLine("Enter panel number(0 to 15): ");
          byte panelNo;
          // TryParse into a byte rejects non-numeric input, negatives and anything above 255; the
          // upper check then limits the panel to 0 through 15.

@@ -12,7 +12,7 @@ namespace VALVINOR.Adi
         static int Main()
         {
             // write out number of panels
-            Console.WriteLine($"Enter panel number(0 to {15}): ");
+            Console.WriteLine("Enter panel number(0 to 15): ");
 
             // get user input
             byte panelNumber;
