@@ -9,7 +9,7 @@ namespace VALVINOR.Adi
         static Int32 Main()
         {
             byte nPanel;
-            bool is_present = new bool(), is_linked = new bool(), is_locked = new bool(), are_keys_enabled = new bool();
+            bool is_present = false, is_linked = false, is_locked = false, are_keys_enabled = false;
 
             // Check all panels 0-15
             for (nPanel = 0; nPanel < 16; nPanel++)
